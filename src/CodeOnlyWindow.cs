@@ -45,9 +45,9 @@ namespace CSharp
             cp.OutputAssembly = "Output.exe";
             CompilerResults results = compiler.CompileAssemblyFromSource(cp, Code);
             Console.ForegroundColor = ConsoleColor.Green;
-            // Errors includes warnings, so a build that produces only warnings is still reported
-            // as failed.
-            if (results.Errors.Count > 0)
+            // Errors includes warnings, so HasErrors, not the count, decides whether the build
+            // failed.
+            if (results.Errors.HasErrors)
             {
                 foreach (CompilerError CompErr in results.Errors)
                 {
@@ -110,8 +110,8 @@ namespace CSharp
                         Code += "char ";
                         clastentry = "char ";
                         break;
-                    // var, struct, interface and enum leave clastentry unchanged. A modifier after
-                    // them therefore acts on whatever token was remembered before.
+                    // var leaves clastentry unchanged. A modifier after it therefore acts on
+                    // whatever token was remembered before.
                     case "משתנה":
                         Code += "var ";
                         break;
@@ -120,9 +120,8 @@ namespace CSharp
                         clastentry = "object ";
                         break;
                     case "צבע_קונסולה":
-                        // No trailing space is added here, unlike the other type keywords. The
-                        // next token is joined directly to it, for example a member access.
-                        Code += "ConsoleColor";
+                        Code += "ConsoleColor ";
+                        clastentry = "ConsoleColor ";
                         break;
                     case "אקראי":
                         Code += "Random ";
@@ -138,6 +137,7 @@ namespace CSharp
                         break;
                     case "מבנה":
                         Code += "struct ";
+                        clastentry = "struct ";
                         break;
                     case "רשימה":
                         Code += "System.Collections.Generic.List ";
@@ -145,9 +145,11 @@ namespace CSharp
                         break;
                     case "ממשק":
                         Code += "interface ";
+                        clastentry = "interface ";
                         break;
                     case "רשומה":
                         Code += "enum ";
+                        clastentry = "enum ";
                         break;
                     case "ראשית":
                         // The generated entry point takes a fixed parameter name, so user code can
@@ -224,7 +226,7 @@ namespace CSharp
                         Code += "switch";
                         break;
                     case "מצב":
-                        Code += "case";
+                        Code += "case ";
                         break;
                     case "שבור":
                         Code += "break";

@@ -112,5 +112,26 @@ namespace CSharp.Tests
             Assert.Contains("Compile Success with 0 errors", compiler);
             Assert.Equal(new[] { "3", "12", "1", "yes", "012", "one", "worker", "1" }, Lines(program));
         }
+
+        [Fact]
+        public void TypeKeywordsTakeModifiersAndWarningsDoNotFailTheBuild()
+        {
+            string source = string.Join("\n",
+                "רשומה ציבורית צבעים { אדום , ירוק }",
+                "מבנה ציבורי נקודה { מספר ציבורי א : }",
+                "ממשק ציבורי צורה { }",
+                "מחלקה ציבורית תוכנית {",
+                "  ראשית {",
+                "    צבע_קונסולה צבע = צבע_קונסולה .Red :",
+                "    כתוב_שורה ( צבע ) :",
+                "    מתג ( 1 ) { מצב 1: כתוב_שורה ( \"one\" ) : שבור : }",
+                "    כתוב_שורה ( צבעים .אדום ) :",
+                "    מספר נ = 5 :",
+                "  }",
+                "}");
+            var (compiler, program) = CompileAndRun(source);
+            Assert.Contains("Compile Success with 0 errors", compiler);
+            Assert.Equal(new[] { "Red", "one", "tsuo" }, Lines(program));
+        }
     }
 }
