@@ -80,6 +80,10 @@ namespace CSharp
             string clastentry = "";
             for (int i = 0; i < Tokkens.Count; i++)
             {
+                // clastentry is handed to lastentry and cleared, so it remembers only the token
+                // just before this one. A token that does not set it leaves nothing behind.
+                string lastentry = clastentry;
+                clastentry = "";
                 switch (Tokkens[i])
                 {
                     case ":":
@@ -110,8 +114,7 @@ namespace CSharp
                         Code += "char ";
                         clastentry = "char ";
                         break;
-                    // var leaves clastentry unchanged. A modifier after it therefore acts on
-                    // whatever token was remembered before.
+                    // var does not set clastentry, so a modifier after it is only appended.
                     case "משתנה":
                         Code += "var ";
                         break;
@@ -200,16 +203,16 @@ namespace CSharp
                         Code += "Console.CursorSize";
                         break;
                     case "תמשיך_בלי_לחכות":
-                        // clastentry is always either empty or the exact text most recently
-                        // appended to Code, so cutting clastentry.Length characters off the end
-                        // removes just that token. With an empty clastentry nothing is removed and
+                        // lastentry is always either empty or the exact text most recently
+                        // appended to Code, so cutting lastentry.Length characters off the end
+                        // removes just that token. With an empty lastentry nothing is removed and
                         // ThreadStart receives an empty argument.
-                        Code = Code.Remove(Code.Length - clastentry.Length, clastentry.Length);
+                        Code = Code.Remove(Code.Length - lastentry.Length, lastentry.Length);
                         // The thread variable is named t0, t1, t2 and so on from timesmthreadused,
                         // so several threads in one program get distinct names. The prior token,
                         // usually a method name from the default branch, becomes the ThreadStart
                         // target.
-                        Code += "Thread t" + timesmthreadused + " = new Thread(new ThreadStart(" + clastentry + "))";
+                        Code += "Thread t" + timesmthreadused + " = new Thread(new ThreadStart(" + lastentry + "))";
                         clastentry = "";
                         timesmthreadused++;
                         break;
@@ -241,20 +244,20 @@ namespace CSharp
                     case "סטטית":
                         // A modifier written after its type is moved in front of it. For example,
                         // "מספר סטטי" first emits "int " and then becomes "static int ". If the
-                        // previous token was not remembered, clastentry is empty and only "static
+                        // previous token was not remembered, lastentry is empty and only "static
                         // " is appended.
-                        Code = Code.Remove(Code.Length - clastentry.Length, clastentry.Length);
+                        Code = Code.Remove(Code.Length - lastentry.Length, lastentry.Length);
                         Code += "static ";
-                        Code += clastentry;
+                        Code += lastentry;
                         clastentry = "";
                         break;
                     case "ציבורי":
                     case "ציבורית":
                         // This works like the static case. The leading space keeps "public" apart
                         // from whatever text Code already ends with.
-                        Code = Code.Remove(Code.Length - clastentry.Length, clastentry.Length);
+                        Code = Code.Remove(Code.Length - lastentry.Length, lastentry.Length);
                         Code += " public ";
-                        Code += clastentry;
+                        Code += lastentry;
                         clastentry = "";
                         break;
                     case "שמור":
@@ -288,15 +291,15 @@ namespace CSharp
                         Code += "false ";
                         break;
                     case "אורך":
-                        Code.Remove(Code.Length - 1, 1);
+                        Code = Code.Remove(Code.Length - 1, 1);
                         Code += ".Length";
                         break;
                     case "הוסף":
-                        Code.Remove(Code.Length - 1, 1);
+                        Code = Code.Remove(Code.Length - 1, 1);
                         Code += ".Add";
                         break;
                     case "בתחום":
-                        Code.Remove(Code.Length - 1, 1);
+                        Code = Code.Remove(Code.Length - 1, 1);
                         Code += ".Next";
                         break;
                     default:

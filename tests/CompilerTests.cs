@@ -82,6 +82,7 @@ namespace CSharp.Tests
             string source = string.Join("\n",
                 "מחלקה ציבורית תוכנית {",
                 "  מספר סטטי מונה = 0 :",
+                "  מספר ראשון = 1 : סטטי מספר שני = 2 : ציבורי סטטי מחרוזת שלישי = \"y\" :",
                 "  פונקציה סטטית עבודה ( ) {",
                 "    מונה = מונה + 1 :",
                 "    כתוב_שורה ( \"worker\" ) :",
@@ -105,12 +106,13 @@ namespace CSharp.Tests
                 "    א0.Start ( ) :",
                 "    א0.Join ( ) :",
                 "    כתוב_שורה ( מונה ) :",
+                "    כתוב_שורה ( שני + שלישי ) :",
                 "    צבע_קדמי = צבע_קונסולה .Red :",
                 "  }",
                 "}");
             var (compiler, program) = CompileAndRun(source);
             Assert.Contains("Compile Success with 0 errors", compiler);
-            Assert.Equal(new[] { "3", "12", "1", "yes", "012", "one", "worker", "1" }, Lines(program));
+            Assert.Equal(new[] { "3", "12", "1", "yes", "012", "one", "worker", "1", "2y" }, Lines(program));
         }
 
         [Fact]
