@@ -213,7 +213,6 @@ namespace CSharp
                         // usually a method name from the default branch, becomes the ThreadStart
                         // target.
                         Code += "Thread t" + timesmthreadused + " = new Thread(new ThreadStart(" + lastentry + "))";
-                        clastentry = "";
                         timesmthreadused++;
                         break;
                     case "השעה_במילי":
@@ -249,7 +248,6 @@ namespace CSharp
                         Code = Code.Remove(Code.Length - lastentry.Length, lastentry.Length);
                         Code += "static ";
                         Code += lastentry;
-                        clastentry = "";
                         break;
                     case "ציבורי":
                     case "ציבורית":
@@ -258,7 +256,6 @@ namespace CSharp
                         Code = Code.Remove(Code.Length - lastentry.Length, lastentry.Length);
                         Code += " public ";
                         Code += lastentry;
-                        clastentry = "";
                         break;
                     case "שמור":
                         Code += "protected ";
@@ -303,10 +300,9 @@ namespace CSharp
                         Code += ".Next";
                         break;
                     default:
-                        // clastentry is reset before the word is rebuilt, so it holds only this
+                        // clastentry was cleared at the top of the loop, so it holds only this
                         // token's converted text plus the trailing space. The cut in the modifier
                         // and thread cases depends on that.
-                        clastentry = "";
                         for (int j = 0; j < Tokkens[i].Length; j++)
                         {
                             // Identifiers and literals are converted one character at a time.
