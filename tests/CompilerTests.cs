@@ -58,7 +58,8 @@ namespace CSharp.Tests
             string example = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "hello.txt"));
             var (compiler, program) = CompileAndRun(example);
             Assert.Contains("Compile Success with 0 errors", compiler);
-            Assert.Equal(new[] { "hello world", "1", "2", "3" }, Lines(program));        }
+            Assert.Equal(new[] { "hello world", "1", "2", "3" }, Lines(program));
+        }
 
         [Fact]
         public void FailedCompileReportsErrorsAndTranslatedCode()
